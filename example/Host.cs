@@ -128,9 +128,11 @@ public class Host {
 						destroyer.SendMessage("OnTriggerEnter", target.collider);
 
 		string screen = "";
-		foreach(GameObject g in GameObject.all)
-			if(g.activeSelf && g.GetComponent<GUIText>() != null && g.GetComponent<GUIText>().enabled)
-				screen += "[" + g.GetComponent<GUIText>().text + "] ";
+		foreach(GameObject g in GameObject.all) {
+			GUIText text = g.GetComponent<GUIText>();
+			if(g.activeSelf && text != null && text.enabled)
+				screen += "[" + text.text + "] ";
+		}
 		if(screen != shown)
 			Console.WriteLine(shown = screen);
 
