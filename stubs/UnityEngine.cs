@@ -117,7 +117,6 @@ namespace UnityEngine {
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 
 		public virtual T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
-		public virtual Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 	}
 
 	public class Transform : Component {

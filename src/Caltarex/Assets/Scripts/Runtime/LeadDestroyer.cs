@@ -25,9 +25,9 @@ public class LeadDestroyer : MonoBehaviour {
 
 	/** Sets up destroyer spheres. */
 	public virtual void Start () {
-		ballInstantiator = GameObject.Find ("Ball Instantiator").GetComponent(typeof(BallInstantiator)) as BallInstantiator;
+		ballInstantiator = GameObject.Find ("Ball Instantiator").GetComponent<BallInstantiator>();
 		ballsPool = ballInstantiator.ballsPool;
-		scoreText = GameObject.Find("ScoreText").GetComponent(typeof(GUIText)) as GUIText;
+		scoreText = GameObject.Find("ScoreText").GetComponent<GUIText>();
 
 		//Initialized trailing spheres (a mini spheres tail)
 		spheres = new GameObject[destroyerSphereCount];
@@ -46,7 +46,7 @@ public class LeadDestroyer : MonoBehaviour {
 		if(!showDestroyerSpheres)
 			transform.renderer.enabled = false;
 		
-		destroyerTR = GetComponent(typeof(Transform)) as Transform;
+		destroyerTR = GetComponent<Transform>();
 		destroyerTR.localScale = new Vector3(destroyerSpheresRadius,destroyerSpheresRadius,destroyerSpheresRadius);
 		position = destroyerTR.position;
 	}

@@ -8,7 +8,7 @@ public class Rotate : MonoBehaviour {
 
 	/** Retrieves transform */
 	public virtual void Start () {
-		tr = GetComponent(typeof(Transform)) as Transform;
+		tr = GetComponent<Transform>();
 	}
 
 	/** Rotates object every frame */
