@@ -269,7 +269,7 @@ public class BallInstantiator : MonoBehaviour
 			
 			if (timer >= instantiateInterval)
 			{
-				Transform tempBall = ballsPool.Instantiate(balls.ballTypes[UnityEngine.Random.Range(0, balls.ballTypes.Length)]);
+				Transform tempBall = ballsPool.Instantiate(balls.ballTypes[Random.Range(0, balls.ballTypes.Length)]);
 
 				tempBall.rigidbody.velocity = Vector3.zero;
 				tempBall.position = new Vector3(Random.Range(ballInstantiator.collider.bounds.min.x, ballInstantiator.collider.bounds.max.x), ballInstantiator.position.y, ballInstantiator.position.z);
@@ -330,7 +330,7 @@ public class BallInstantiator : MonoBehaviour
 				ballBlastParticlesPool.Destroy(ballBlastParticle.transform);
 				break;
 			case "grenade":
-				blastAudioSource.PlayOneShot(sounds.explosionSounds[UnityEngine.Random.Range(0, sounds.explosionSounds.Length)]);
+				blastAudioSource.PlayOneShot(sounds.explosionSounds[Random.Range(0, sounds.explosionSounds.Length)]);
 
 				Transform particle = explosionParticlesPool.Instantiate(explosionParticles.particleType[Random.Range(0, explosionParticles.particleType.Length)]);
 				particle.position = objectPosition;
