@@ -327,7 +327,7 @@ public class BallInstantiator : MonoBehaviour
 				Transform ballBlastParticle = ballBlastParticlesPool.Instantiate(ballBlastParticles.particleType[Random.Range(0, ballBlastParticles.particleType.Length)]);
 				ballBlastParticle.position = objectPosition;
 				yield return new WaitForSeconds(particleLifeTime);
-				ballBlastParticlesPool.Destroy(ballBlastParticle.transform);
+				ballBlastParticlesPool.Destroy(ballBlastParticle);
 				break;
 			case "grenade":
 				blastAudioSource.PlayOneShot(sounds.explosionSounds[Random.Range(0, sounds.explosionSounds.Length)]);
@@ -335,7 +335,7 @@ public class BallInstantiator : MonoBehaviour
 				Transform particle = explosionParticlesPool.Instantiate(explosionParticles.particleType[Random.Range(0, explosionParticles.particleType.Length)]);
 				particle.position = objectPosition;
 				yield return new WaitForSeconds(particleLifeTime);
-				explosionParticlesPool.Destroy(particle.transform);
+				explosionParticlesPool.Destroy(particle);
 
 				break;
 		}
