@@ -33,8 +33,7 @@ public class PoolingManager {
 			newInstance.gameObject.SetActiveRecursively(true);
 			return newInstance;
 		} else {
-			Transform newInstance = null;
-			newInstance = UnityEngine.Object.Instantiate(obj) as Transform;
+			Transform newInstance = UnityEngine.Object.Instantiate(obj) as Transform;
 			newInstance.name = string.Empty + newInstance.GetInstanceID();
 			return newInstance;
 		}
